@@ -1,0 +1,18 @@
+using System.Windows;
+using Veldenor.PhotoSend.UI;
+
+namespace Veldenor.PhotoSend.App 
+{
+	/// <summary>
+	/// Supplies only the analytics key; all other startup behavior comes from the shared base
+	/// class.
+	/// </summary>
+	public class PhotoSendBootstrapper : PhotoSendBootstrapperBase
+	{
+	    protected override string FlurryApiKeyValue
+	    {
+	        // Placeholder value that must be replaced with a real key.
+	        get { return "YOUR_FLURRY_API_KEY"; }
+	    }
+	}
+}
