@@ -10,6 +10,8 @@ namespace Veldenor.Infra.Reminders.Logic
         SimpleTileUpdater,IReminderTileUpdater
         where TReminder : class,IReminder
     {
+        private readonly IReminderObjectStore<TReminder> _store;
+
         public ReminderTileUpdater(IReminderObjectStore<TReminder> store)
         {
             _store = store;

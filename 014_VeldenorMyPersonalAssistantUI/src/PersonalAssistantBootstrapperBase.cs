@@ -38,6 +38,8 @@ namespace Veldenor.MyPersonalAssistant.UI
             IAppMetaDataProvider dataContext = Container.GetInstance<IAppMetaDataProvider>();
 
             dataContext.PaidProductId = "YOUR-PAID-PRODUCT-ID";
+            // A paid edition is sold beside the trial, so the marketplace's answer decides.
+            dataContext.LicenseMode = LicenseMode.PaidAndTrial;
             dataContext.PublisherEmail = "publisher@mail.example";
 
             // Register the view models

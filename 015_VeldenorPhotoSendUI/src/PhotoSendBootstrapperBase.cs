@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Reflection;
+using Caliburn.Micro;
 using Veldenor.Infra.UI;
 using Veldenor.Infra.UILogic.Helpers;
 using Veldenor.Infra.UILogic.Services;

@@ -18,6 +18,8 @@ using Veldenor.MyPersonalAssistant.UI.ViewModels.EditReminder;
 using Veldenor.MyPersonalAssistant.UI.ViewModels.ShowReminderDetails;
 using Veldenor.MyPersonalAssistant.UI.ViewModels.ShowReminderLists;
 using Veldenor.Infra.UI.ViewModels;
+using System.Threading;
+using System.Threading.Tasks;
 namespace Veldenor.MyPersonalAssistant.UI.ViewModels
 {
     /// <summary>
@@ -139,9 +141,9 @@ namespace Veldenor.MyPersonalAssistant.UI.ViewModels
         /// Runs once, when the page is first initialized: environment for tiles first, then the
         /// agent, then the automatic reminder sync, then licensing.
         /// </summary>
-        protected override void OnInitialize()
+        protected override async Task OnInitializeAsync(CancellationToken cancellationToken)
         {
-            base.OnInitialize();
+            await base.OnInitializeAsync(cancellationToken);
 
             _tileUpdater.UpdateEnvironment();
             _reminderManager.StartAgent();

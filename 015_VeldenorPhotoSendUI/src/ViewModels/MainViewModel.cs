@@ -5,6 +5,8 @@ using Microsoft.Phone.Controls;
 using Veldenor.Infra.UI.ViewModels;
 using Veldenor.Infra.UILogic.Services;
 using Veldenor.PhotoSend.UI.Services;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace Veldenor.PhotoSend.UI.ViewModels
 {
@@ -76,9 +78,9 @@ namespace Veldenor.PhotoSend.UI.ViewModels
             _ratingService.RateApp();
         }
 
-        protected override void OnInitialize()
+        protected override async Task OnInitializeAsync(CancellationToken cancellationToken)
         {
-            base.OnInitialize();
+            await base.OnInitializeAsync(cancellationToken);
 
             _ratingService.Initialize();
             
@@ -87,9 +89,9 @@ namespace Veldenor.PhotoSend.UI.ViewModels
             Orientation = PageOrientation.PortraitUp;
         }
 
-        protected override void OnActivate()
+        protected override async Task OnActivateAsync(CancellationToken cancellationToken)
         {
-            base.OnActivate();
+            await base.OnActivateAsync(cancellationToken);
             // A new camera is created on every activation, so the shutter and capture handlers are
             // bound only while this page is active.
             Camera = new Microsoft.Devices.PhotoCamera();
@@ -97,9 +99,9 @@ namespace Veldenor.PhotoSend.UI.ViewModels
             CameraButtons.ShutterKeyPressed += OnCameraButtonFullPress;
         }
 
-        protected override void OnDeactivate(bool close)
+        protected override async Task OnDeactivateAsync(bool close, CancellationToken cancellationToken)
         {
-            base.OnDeactivate(close);
+            await base.OnDeactivateAsync(close, cancellationToken);
             Camera.CaptureImageAvailable -= CameraCaptureImageAvailable;
             CameraButtons.ShutterKeyPressed -= OnCameraButtonFullPress;
         }

@@ -8,6 +8,8 @@ using Veldenor.Infra.UI.ViewModels;
 using Veldenor.Infra.UILogic.Services;
 using Veldenor.PhotoSend.UI.Model;
 using Veldenor.PhotoSend.UI.Services;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace Veldenor.PhotoSend.UI.ViewModels
 {
@@ -53,9 +55,9 @@ namespace Veldenor.PhotoSend.UI.ViewModels
             _settingsProvider.SaveSettings(_settings);
         }
 
-        protected override void OnInitialize()
+        protected override async Task OnInitializeAsync(CancellationToken cancellationToken)
         {
-            base.OnInitialize();
+            await base.OnInitializeAsync(cancellationToken);
 
             _settings = _settingsProvider.LoadSettings();
             ToEmail = _settings.ToEmailAddress;

@@ -13,6 +13,8 @@ using Veldenor.Infra.UILogic.Services;
 using Veldenor.WhereWasI.Logic;
 using Veldenor.WhereWasI.Model;
 using Veldenor.WhereWasI.UI.Models;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace Veldenor.WhereWasI.UI.ViewModels
 {
@@ -113,9 +115,9 @@ namespace Veldenor.WhereWasI.UI.ViewModels
             _ratingService.RateApp();
         }
 
-        protected override void OnInitialize()
+        protected override async Task OnInitializeAsync(CancellationToken cancellationToken)
         {
-            base.OnInitialize();
+            await base.OnInitializeAsync(cancellationToken);
 
             // UpdateMap is passed as the callback so the map refreshes once the current location
             // has been stored.

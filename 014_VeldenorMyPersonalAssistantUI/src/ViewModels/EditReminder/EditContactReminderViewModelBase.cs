@@ -7,6 +7,8 @@ using Veldenor.Infra.UILogic.Contacts;
 using Veldenor.Infra.UILogic.Helpers;
 using Veldenor.MyPersonalAssistant.Model;
 using Veldenor.MyPersonalAssistant.UI.Services;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace Veldenor.MyPersonalAssistant.UI.ViewModels.EditReminder
 {
@@ -57,9 +59,9 @@ namespace Veldenor.MyPersonalAssistant.UI.ViewModels.EditReminder
             _contactManager = contactManager;
         }
 
-        protected override void OnInitialize()
+        protected override async Task OnInitializeAsync(CancellationToken cancellationToken)
         {
-            base.OnInitialize();
+            await base.OnInitializeAsync(cancellationToken);
 
             // Contacts arrive through a callback, so AllContacts stays null until loading
             // finishes.

@@ -1,3 +1,8 @@
+using System;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows;
 using Caliburn.Micro;
 using Veldenor.MyPersonalAssistant.Model;
 using Veldenor.MyPersonalAssistant.UI.Services;
@@ -54,5 +59,58 @@ namespace Veldenor.MyPersonalAssistant.UI.ViewModels.EditReminder
         /// Each subtype supplies a blank reminder of its own type.
         /// </summary>
         protected abstract TReminder CreateNewReminder();
+
+        /// <summary>
+        /// Saves the edit unless the reminder has validation errors, which the user is told of.
+        /// </summary>
+        public void SaveReminder()
+        {
+            if (Reminder.HasErrors)
+            {
+                MessageBox.Show(string.Join(Environment.NewLine, Reminder.GetErrors(null).Cast<string>()));
+                return;
+            }
+
+            Reminder.ApplyChanges();
+            _reminderManager.SaveReminder(Reminder);
+            _navigationService.GoBack();
+        }
+
+        /// <summary>
+        /// Edits the stored reminder of ReminderId, or a new active one; a reminder restored after
+        /// suspension is kept.
+        /// </summary>
+        protected override async Task OnInitializeAsync(CancellationToken cancellationToken)
+        {
+            await base.OnInitializeAsync(cancellationToken);
+
+            if (Reminder == null)
+            {
+                var reminder = _reminderManager.GetReminder<TReminder>(ReminderId);
+                if (reminder == null)
+                {
+                    reminder = CreateNewReminder();
+                    reminder.IsActive = true;
+                }
+
+                // Read before the edit starts, so the values the page opens with are validated.
+                bool hasErrors = reminder.HasErrors;
+                reminder.StartEditMode();
+                Reminder = reminder;
+            }
+        }
+
+        /// <summary>
+        /// Leaving the page without saving puts the reminder back as it was.
+        /// </summary>
+        protected override async Task OnDeactivateAsync(bool close, CancellationToken cancellationToken)
+        {
+            await base.OnDeactivateAsync(close, cancellationToken);
+
+            if (close)
+            {
+                Reminder.CancelChanges();
+            }
+        }
     }
 }

@@ -1,6 +1,5 @@
 using System.Linq.Expressions;
 using Caliburn.Micro;
-using Caliburn.Micro.Extensions;
 using Veldenor.MyPersonalAssistant.Model;
 using Veldenor.MyPersonalAssistant.UI.Services;
 using Veldenor.MyPersonalAssistant.UI.ViewModels.EditReminder;

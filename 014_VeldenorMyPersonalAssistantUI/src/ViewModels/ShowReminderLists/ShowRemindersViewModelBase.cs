@@ -5,6 +5,8 @@ using Caliburn.Micro;
 using Veldenor.MyPersonalAssistant.Model;
 using Veldenor.MyPersonalAssistant.UI.Services;
 using Veldenor.MyPersonalAssistant.UI.ViewModels.ShowSingleReminder;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace Veldenor.MyPersonalAssistant.UI.ViewModels.ShowReminderLists
 {
@@ -71,9 +73,9 @@ namespace Veldenor.MyPersonalAssistant.UI.ViewModels.ShowReminderLists
             NotifyOfPropertyChange(() => HasItems);
         }
 
-        protected override void OnInitialize()
+        protected override async Task OnInitializeAsync(CancellationToken cancellationToken)
         {
-            base.OnInitialize();
+            await base.OnInitializeAsync(cancellationToken);
 
             // Created on initialize; RefreshReminders before this would find Reminders null.
             Reminders = new List<Reminder>();
@@ -82,9 +84,9 @@ namespace Veldenor.MyPersonalAssistant.UI.ViewModels.ShowReminderLists
         /// <summary>
         /// Each activation reloads the list, so switching pivots shows current data.
         /// </summary>
-        protected override void OnActivate()
+        protected override async Task OnActivateAsync(CancellationToken cancellationToken)
         {
-            base.OnActivate();
+            await base.OnActivateAsync(cancellationToken);
 
             RefreshReminders();
         }

@@ -1,6 +1,8 @@
 using System;
 using Caliburn.Micro;
 using Veldenor.MyPersonalAssistant.Model;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace Veldenor.MyPersonalAssistant.UI.ViewModels.ShowSingleReminder
 {
@@ -47,9 +49,9 @@ namespace Veldenor.MyPersonalAssistant.UI.ViewModels.ShowSingleReminder
             ShowReminderDetails(_navigationService);
         }
 
-        protected override void OnActivate()
+        protected override async Task OnActivateAsync(CancellationToken cancellationToken)
         {
-            base.OnActivate();
+            await base.OnActivateAsync(cancellationToken);
             // IsExpired depends on the current time, so it is re-raised on each activation to
             // refresh a value that may have changed while the screen was inactive.
             NotifyOfPropertyChange(() => IsExpired);

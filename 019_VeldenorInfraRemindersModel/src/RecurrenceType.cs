@@ -1,0 +1,10 @@
+namespace Veldenor.Infra.Reminders.Model
+{
+    public enum RecurrenceType
+    {
+        None,
+        Daily,
+        Weekly,
+        Monthly
+    }
+}

@@ -1,0 +1,29 @@
+// Stand-in for the phone's System.Windows.Interactivity behaviours: attached to an element, they
+// get it as AssociatedObject and run OnAttached.
+namespace System.Windows.Interactivity
+{
+    public abstract class Behavior<T> : DependencyObject where T : DependencyObject
+    {
+        protected T AssociatedObject { get; private set; }
+
+        public void Attach(DependencyObject dependencyObject)
+        {
+            AssociatedObject = (T)dependencyObject;
+            OnAttached();
+        }
+
+        public void Detach()
+        {
+            OnDetaching();
+            AssociatedObject = null;
+        }
+
+        protected virtual void OnAttached()
+        {
+        }
+
+        protected virtual void OnDetaching()
+        {
+        }
+    }
+}

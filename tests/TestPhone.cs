@@ -1,0 +1,96 @@
+using System;
+using System.IO;
+using System.IO.IsolatedStorage;
+using System.Linq;
+using System.Reflection;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Xml.Linq;
+using Caliburn.Micro;
+using Microsoft.Phone.Controls;
+using Microsoft.Phone.Shell;
+using WindowsPhone.Host;
+
+namespace Veldenor.Tests
+{
+    /// <summary>
+    /// Base of the app tests: a fresh phone storage per test, and an app started the way the phone
+    /// host starts it (manifest, App.xaml, bootstrapper, Launching, default page).
+    /// </summary>
+    public abstract class TestPhone
+    {
+        public static readonly string RepoRoot = FindRepoRoot();
+
+        protected TestPhone()
+        {
+            PhoneHost.StorageRoot = Path.Combine(Path.GetTempPath(), "phone-tests", Guid.NewGuid().ToString("N"));
+            PhoneHost.GpsPosition = null;
+            PhoneHost.CameraPicture = null;
+            PhoneHost.ContactsFile = null;
+            PhoneHost.Log.Clear();
+        }
+
+        protected static PhoneApplicationFrame Frame
+        {
+            get { return (PhoneApplicationFrame)Application.Current.RootVisual; }
+        }
+
+        protected static object Page
+        {
+            get { return Frame.CurrentPage.DataContext; }
+        }
+
+        protected static T Get<T>()
+        {
+            return IoC.Get<T>();
+        }
+
+        protected static void Start(string appFolder, string uri = null)
+        {
+            PhoneHost.PackageFolder = Path.Combine(RepoRoot, appFolder, "src");
+            PhoneHost.AppName = appFolder;
+            IsolatedStorageSettings.Reset();
+            var appClass = (string)XDocument.Load(Path.Combine(PhoneHost.PackageFolder, "App.xaml")).Root
+                .Attribute(XName.Get("Class", "http://schemas.microsoft.com/winfx/2006/xaml"));
+            var assembly = Assembly.Load(appClass.Substring(0, appClass.LastIndexOf('.')));
+            Activator.CreateInstance(assembly.GetType(appClass, true));
+            PhoneApplicationService.Current.RaiseLaunching();
+            var defaultPage = XDocument.Load(Path.Combine(PhoneHost.PackageFolder, "WMAppManifest.xml"))
+                .Descendants("DefaultTask").Single().Attribute("NavigationPage").Value;
+            Frame.Navigate(new Uri(uri ?? defaultPage, UriKind.Relative));
+        }
+
+        protected static void Close()
+        {
+            PhoneApplicationService.Current.RaiseClosing();
+            IsolatedStorageSettings.ApplicationSettings.Save();
+        }
+
+        /// <summary>
+        /// The button texts of the open dialog, and a tap on the one with the given text.
+        /// </summary>
+        protected static string[] Choices()
+        {
+            return Popup.OpenPopups.Count == 0
+                ? new string[0]
+                : ((StackPanel)Popup.OpenPopups.Last().Child).Children.OfType<Button>().Select(x => (string)x.Content).ToArray();
+        }
+
+        protected static void Choose(string text)
+        {
+            ((StackPanel)Popup.OpenPopups.Last().Child).Children.OfType<Button>().Single(x => (string)x.Content == text).PerformClick();
+        }
+
+        private static string FindRepoRoot()
+        {
+            var folder = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(folder, "Veldenor.slnx")))
+            {
+                folder = Path.GetDirectoryName(folder);
+            }
+
+            return folder;
+        }
+    }
+}
