@@ -1,15 +1,11 @@
 using System;
 using System.IO;
-using System.IO.IsolatedStorage;
 using System.Linq;
-using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using System.Xml.Linq;
 using Caliburn.Micro;
 using Microsoft.Phone.Controls;
-using Microsoft.Phone.Shell;
 using WindowsPhone.Host;
 
 namespace Veldenor.Tests
@@ -50,21 +46,12 @@ namespace Veldenor.Tests
         {
             PhoneHost.PackageFolder = Path.Combine(RepoRoot, appFolder, "src");
             PhoneHost.AppName = appFolder;
-            IsolatedStorageSettings.Reset();
-            var appClass = (string)XDocument.Load(Path.Combine(PhoneHost.PackageFolder, "App.xaml")).Root
-                .Attribute(XName.Get("Class", "http://schemas.microsoft.com/winfx/2006/xaml"));
-            var assembly = Assembly.Load(appClass.Substring(0, appClass.LastIndexOf('.')));
-            Activator.CreateInstance(assembly.GetType(appClass, true));
-            PhoneApplicationService.Current.RaiseLaunching();
-            var defaultPage = XDocument.Load(Path.Combine(PhoneHost.PackageFolder, "WMAppManifest.xml"))
-                .Descendants("DefaultTask").Single().Attribute("NavigationPage").Value;
-            Frame.Navigate(new Uri(uri ?? defaultPage, UriKind.Relative));
+            Program.Restart(uri);
         }
 
         protected static void Close()
         {
-            PhoneApplicationService.Current.RaiseClosing();
-            IsolatedStorageSettings.ApplicationSettings.Save();
+            Program.Close();
         }
 
         /// <summary>

@@ -238,7 +238,10 @@ namespace WindowsPhone.Host
         /// process ends: creates the class App.xaml's x:Class names (its assembly is the class's
         /// namespace), raises Launching and navigates to the URI or the manifest's DefaultTask page.
         /// </summary>
-        private static void Restart(string uri)
+        /// <summary>
+        /// Starts the app of PhoneHost.PackageFolder (closing a running one) at its default page or uri.
+        /// </summary>
+        public static void Restart(string uri)
         {
             Close();
             IsolatedStorageSettings.Reset();
@@ -255,7 +258,7 @@ namespace WindowsPhone.Host
             Frame.Navigate(new Uri(page, UriKind.Relative));
         }
 
-        private static void Close()
+        public static void Close()
         {
             if (_running)
             {

@@ -184,17 +184,17 @@ namespace Caliburn.Micro
 
         public bool InPhoneStateSet { get; private set; }
 
-        public bool RestoresAfterActivation { get; private set; }
-
         public StorageInstruction InPhoneState()
         {
             InPhoneStateSet = true;
             return this;
         }
 
+        /// <summary>
+        /// Kept values are always put back after the view model is activated again.
+        /// </summary>
         public StorageInstruction RestoreAfterActivation()
         {
-            RestoresAfterActivation = true;
             return this;
         }
     }
