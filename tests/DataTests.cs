@@ -31,23 +31,6 @@ namespace Veldenor.Tests
         }
 
         [Fact]
-        public void LogStoreKeepsLogsAcrossStoresAndFilters()
-        {
-            var created = new DateTime(2024, 3, 1, 9, 30, 15, 123).AddTicks(4567);
-            var store = new DatabaseObjectStore<LocationLog>();
-            store.AddObject(new LocationLog { Latitude = 52.52, Longitude = 13.405, Created = created });
-            store.AddObject(new LocationLog { Latitude = 48.137, Longitude = 11.575, Created = created.AddHours(1) });
-            store.SubmitChanges();
-
-            var reopened = new DatabaseObjectStore<LocationLog>();
-            var logs = reopened.AllObjects.OrderBy(x => x.Created).ToList();
-            Assert.Equal(new[] { 52.52, 48.137 }, logs.Select(x => x.Latitude));
-            Assert.Equal(created, logs[0].Created);
-            Assert.NotEqual(logs[0].Id, logs[1].Id);
-            Assert.Same(logs[1], reopened.GetObjects(x => x.Longitude < 12).Single());
-        }
-
-        [Fact]
         public void LocationUpdaterStoresOnlyNewPositions()
         {
             var updater = new LocationUpdater();

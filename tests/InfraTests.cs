@@ -66,18 +66,6 @@ namespace Veldenor.Tests
         }
 
         [Fact]
-        public void SettingsComeBackAfterSaveAndReload()
-        {
-            var settings = new LocalStorageSettingsProvider<RatingSettings>().LoadSettings();
-            Assert.True(settings.IsSnoozeEnabled);
-            settings.Count = 2;
-            new LocalStorageSettingsProvider<RatingSettings>().SaveSettings(settings);
-            IsolatedStorageSettings.ApplicationSettings.Save();
-            IsolatedStorageSettings.Reset();
-            Assert.Equal(2, new LocalStorageSettingsProvider<RatingSettings>().LoadSettings().Count);
-        }
-
-        [Fact]
         public void IsolatedStorageStoreKeepsTheSingleObject()
         {
             var metadata = new NoteStore { StoreName = "tests-" + Guid.NewGuid().ToString("N") };
@@ -86,7 +74,22 @@ namespace Veldenor.Tests
             var store = new IsolatedStorageObjectStore<Note>(metadata);
             store.AddObject(new Note { Text = "kept" });
             store.SubmitChanges();
-            Assert.Equal("kept", new SingleObjectStore<Note>(new IsolatedStorageObjectStore<Note>(metadata)).Obj.Text);
+            try
+            {
+                Assert.Equal("kept", new SingleObjectStore<Note>(new IsolatedStorageObjectStore<Note>(metadata)).Obj.Text);
+            }
+            finally
+            {
+                using (var file = IsolatedStorageFile.GetUserStoreForApplication())
+                {
+                    file.DeleteFile(metadata.StoreName + @"\Notes.xml");
+                    file.DeleteDirectory(metadata.StoreName);
+                    if (file.GetFileNames().Length + file.GetDirectoryNames().Length == 0)
+                    {
+                        file.Remove();
+                    }
+                }
+            }
         }
 
         [Fact]

@@ -5,6 +5,7 @@ using Microsoft.Phone.Scheduler;
 using Microsoft.Phone.Shell;
 using Veldenor.Infra.Reminders.Data;
 using Veldenor.MyPersonalAssistant.Model;
+using Veldenor.MyPersonalAssistant.UI.Persistence;
 using Veldenor.MyPersonalAssistant.UI.Services;
 using Veldenor.MyPersonalAssistant.UI.ViewModels;
 using Veldenor.MyPersonalAssistant.UI.ViewModels.EditReminder;
@@ -141,6 +142,7 @@ namespace Veldenor.Tests
             settings.ShowRegularReminderLiveTile = true;
             settings.ShowCallReminderLiveTile = true;
             settings.ShowCallReminderLiveTile = false;
+            settings.ShowCallReminderLiveTile = false;
             var tile = ShellTile.ActiveTiles.Last();
             Assert.Equal(2, ShellTile.ActiveTiles.Count());
             Assert.Equal("Regular reminder", tile.Title);
@@ -168,18 +170,20 @@ namespace Veldenor.Tests
         }
 
         [Fact]
-        public void AnEditSurvivesSuspension()
+        public void AnEditIsKeptInPhoneStateForTheEditPageOfARestartedApp()
         {
             Start(App);
             Home.AddReminder();
             Choose("regular reminder");
             ((EditRegularReminderViewModel)Page).Reminder.Description = "water plants";
             PhoneApplicationService.Current.RaiseDeactivated();
-            PhoneApplicationService.Current.RaiseActivated();
-            var edit = (EditRegularReminderViewModel)Page;
-            edit.Reminder.Scheduled = DateTime.Now.AddDays(1);
-            edit.SaveReminder();
-            Assert.Equal("water plants", ((RegularReminder)Store.Reminders.Single()).DisplayValue);
+
+            // The phone ended the suspended app: a new view model of the page gets the edit back.
+            var edit = Get<EditRegularReminderViewModel>();
+            var storage = new EditRegularReminderViewModelStorage();
+            storage.Configure();
+            storage.Restore(edit, PhoneApplicationService.Current.State);
+            Assert.Equal("water plants", edit.Reminder?.Description);
         }
 
         [Fact]

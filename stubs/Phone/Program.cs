@@ -238,9 +238,6 @@ namespace WindowsPhone.Host
         /// process ends: creates the class App.xaml's x:Class names (its assembly is the class's
         /// namespace), raises Launching and navigates to the URI or the manifest's DefaultTask page.
         /// </summary>
-        /// <summary>
-        /// Starts the app of PhoneHost.PackageFolder (closing a running one) at its default page or uri.
-        /// </summary>
         public static void Restart(string uri)
         {
             Close();

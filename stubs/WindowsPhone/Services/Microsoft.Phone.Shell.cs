@@ -61,11 +61,6 @@ namespace Microsoft.Phone.Shell
             get { return _record.Count; }
         }
 
-        public Uri BackgroundImage
-        {
-            get { return ToUri(_record.BackgroundImage); }
-        }
-
         public static void Create(Uri navigationUri, ShellTileData initialData)
         {
             var tiles = Load();

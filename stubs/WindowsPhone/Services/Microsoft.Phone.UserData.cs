@@ -79,17 +79,8 @@ namespace Microsoft.Phone.UserData
             {
                 return true;
             }
-            switch (filterKind)
-            {
-                case FilterKind.DisplayName:
-                    return contact.DisplayName.IndexOf(filter, StringComparison.OrdinalIgnoreCase) >= 0;
-                case FilterKind.PhoneNumber:
-                    var digits = new string(filter.Where(char.IsDigit).ToArray());
-                    return contact.PhoneNumbers.Any(x => new string(x.PhoneNumber.Where(char.IsDigit).ToArray()).EndsWith(digits));
-                default:
-                    // The file holds no e-mail addresses and nothing is pinned.
-                    return false;
-            }
+            // The apps search by display name or for all contacts.
+            return filterKind == FilterKind.DisplayName && contact.DisplayName.IndexOf(filter, StringComparison.OrdinalIgnoreCase) >= 0;
         }
 
         /// <summary>

@@ -74,11 +74,6 @@ namespace System.IO.IsolatedStorage
             return _values.ContainsKey(key);
         }
 
-        public bool Remove(string key)
-        {
-            return _values.Remove(key);
-        }
-
         public void Save()
         {
             var entries = _values.ToDictionary(
