@@ -1,8 +1,10 @@
 // Stand-in for the phone: what the host program gave the phone (storage root, GPS position,
-// camera picture, contacts file) and what the phone showed or launched. Not part of the phone's API.
+// camera picture, contacts file), what the phone showed or launched, and the lists it keeps in the
+// app's folder. Not part of the phone's API.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.Json;
 
 namespace WindowsPhone.Host
 {
@@ -46,6 +48,33 @@ namespace WindowsPhone.Host
                 Directory.CreateDirectory(folder);
                 return folder;
             }
+        }
+
+        /// <summary>
+        /// A list the phone keeps as JSON in the running app's folder (tiles, scheduled actions);
+        /// whenMissing before the first save.
+        /// </summary>
+        internal static List<T> LoadList<T>(string fileName, List<T> whenMissing)
+        {
+            var path = Path.Combine(AppStorageFolder, fileName);
+            return File.Exists(path) ? JsonSerializer.Deserialize<List<T>>(File.ReadAllText(path)) : whenMissing;
+        }
+
+        internal static void SaveList<T>(string fileName, List<T> items)
+        {
+            File.WriteAllText(Path.Combine(AppStorageFolder, fileName), JsonSerializer.Serialize(items));
+        }
+
+        /// <summary>
+        /// A kept URI as the app gave it: "/x" stays relative (it would be an absolute file URI on Unix).
+        /// </summary>
+        internal static Uri ToUri(string text)
+        {
+            if (text == null)
+            {
+                return null;
+            }
+            return new Uri(text, text.StartsWith("/") ? UriKind.Relative : UriKind.RelativeOrAbsolute);
         }
 
         /// <summary>

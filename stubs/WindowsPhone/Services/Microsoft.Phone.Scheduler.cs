@@ -3,9 +3,7 @@
 // manifest names no background agent).
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Text.Json;
 using WindowsPhone.Host;
 
 namespace Microsoft.Phone.Scheduler
@@ -175,14 +173,12 @@ namespace Microsoft.Phone.Scheduler
             }
             else
             {
-                var text = record.NavigationUri;
                 action = new Reminder(record.Name)
                 {
                     Title = record.Title,
                     Content = record.Content,
                     RecurrenceType = record.RecurrenceType,
-                    // "/x" would be an absolute file URI on Unix.
-                    NavigationUri = text == null ? null : new Uri(text, text.StartsWith("/") ? UriKind.Relative : UriKind.RelativeOrAbsolute)
+                    NavigationUri = PhoneHost.ToUri(record.NavigationUri)
                 };
             }
             action.BeginTime = record.BeginTime;
@@ -190,23 +186,14 @@ namespace Microsoft.Phone.Scheduler
             return action;
         }
 
-        private static string FilePath
-        {
-            get { return Path.Combine(PhoneHost.AppStorageFolder, "__ScheduledActions.json"); }
-        }
-
         private static List<ActionRecord> Load()
         {
-            if (!File.Exists(FilePath))
-            {
-                return new List<ActionRecord>();
-            }
-            return JsonSerializer.Deserialize<List<ActionRecord>>(File.ReadAllText(FilePath));
+            return PhoneHost.LoadList("__ScheduledActions.json", new List<ActionRecord>());
         }
 
         private static void Save(List<ActionRecord> records)
         {
-            File.WriteAllText(FilePath, JsonSerializer.Serialize(records));
+            PhoneHost.SaveList("__ScheduledActions.json", records);
         }
     }
 

@@ -2,9 +2,7 @@
 // secondary tiles, kept in the app's folder so they persist between starts.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Text.Json;
 using WindowsPhone.Host;
 
 namespace Microsoft.Phone.Shell
@@ -48,7 +46,7 @@ namespace Microsoft.Phone.Shell
 
         public Uri NavigationUri
         {
-            get { return ToUri(_record.Uri); }
+            get { return PhoneHost.ToUri(_record.Uri); }
         }
 
         public string Title
@@ -110,33 +108,14 @@ namespace Microsoft.Phone.Shell
             }
         }
 
-        private static Uri ToUri(string text)
-        {
-            if (text == null)
-            {
-                return null;
-            }
-            // "/x" would be an absolute file URI on Unix.
-            return new Uri(text, text.StartsWith("/") ? UriKind.Relative : UriKind.RelativeOrAbsolute);
-        }
-
-        private static string FilePath
-        {
-            get { return Path.Combine(PhoneHost.AppStorageFolder, "__Tiles.json"); }
-        }
-
         private static List<TileRecord> Load()
         {
-            if (!File.Exists(FilePath))
-            {
-                return new List<TileRecord> { new TileRecord { Uri = "/" } };
-            }
-            return JsonSerializer.Deserialize<List<TileRecord>>(File.ReadAllText(FilePath));
+            return PhoneHost.LoadList("__Tiles.json", new List<TileRecord> { new TileRecord { Uri = "/" } });
         }
 
         private static void Save(List<TileRecord> tiles)
         {
-            File.WriteAllText(FilePath, JsonSerializer.Serialize(tiles));
+            PhoneHost.SaveList("__Tiles.json", tiles);
         }
     }
 }
