@@ -14,7 +14,7 @@ namespace Veldenor.Tests
     /// Base of the app tests: a fresh phone storage per test, and an app started the way the phone
     /// host starts it (manifest, App.xaml, bootstrapper, Launching, default page).
     /// </summary>
-    public abstract class TestPhone
+    public abstract class TestPhone : IDisposable
     {
         public static readonly string RepoRoot = FindRepoRoot();
 
@@ -25,6 +25,18 @@ namespace Veldenor.Tests
             PhoneHost.CameraPicture = null;
             PhoneHost.ContactsFile = null;
             PhoneHost.Log.Clear();
+        }
+
+        /// <summary>
+        /// Closes the app and removes the test's phone storage.
+        /// </summary>
+        public void Dispose()
+        {
+            Close();
+            if (Directory.Exists(PhoneHost.StorageRoot))
+            {
+                Directory.Delete(PhoneHost.StorageRoot, true);
+            }
         }
 
         protected static PhoneApplicationFrame Frame
