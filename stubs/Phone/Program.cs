@@ -33,7 +33,8 @@ namespace WindowsPhone.Host
   item <N> <Method>         call Method on item N of the shown list (the pivot's active list, else Items)
   choose <N|text>           tap a button of the open dialog
   back / shutter            back key (closes the app on its first page) / camera shutter key
-  gps <lat,lon>|none        GPS position;  picture <jpeg>|none  camera picture;  contacts <file>
+  gps <lat,lon>|none        GPS position;  picture <jpeg>|none  camera picture
+  contacts <file>           the phone's contacts (an app reads them when it starts)
   tiles / tile <N>          list / tap start-screen tiles (the app restarts at the tile's page)
   reminders / reminder <n>  list / tap scheduled reminders (the app restarts at the reminder's page)
   agent                     run the background agent
