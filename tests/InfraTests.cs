@@ -71,9 +71,8 @@ namespace Veldenor.Tests
             var metadata = new NoteStore { StoreName = "tests-" + Guid.NewGuid().ToString("N") };
             var single = new SingleObjectStore<Note>(new IsolatedStorageObjectStore<Note>(metadata));
             Assert.Null(single.Obj.Text);
-            var store = new IsolatedStorageObjectStore<Note>(metadata);
-            store.AddObject(new Note { Text = "kept" });
-            store.SubmitChanges();
+            single.Obj.Text = "kept";
+            single.ApplyChanges();
             try
             {
                 Assert.Equal("kept", new SingleObjectStore<Note>(new IsolatedStorageObjectStore<Note>(metadata)).Obj.Text);

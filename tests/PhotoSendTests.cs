@@ -36,15 +36,17 @@ namespace Veldenor.Tests
 
             PhoneHost.CameraPicture = picture;
             Start(App);
+            var camera = ((MainViewModel)Page).Camera;
             ((MainViewModel)Page).TakePhoto();
             var send = (SendPhotoByEmailViewModel)Page;
             Assert.Equal("photo.jpg", send.AttachmentName);
             Assert.Equal("image/jpeg", send.AttachmentType);
             using (var photo = SKBitmap.Decode(send.Attachment))
             {
-                Assert.Equal(640, photo.Width);
+                Assert.Equal(480, photo.Width);
+                Assert.Equal(640, photo.Height);
                 Assert.True(photo.GetPixel(460, 20).Red > 200 && photo.GetPixel(460, 20).Green < 80);
-                Assert.True(photo.GetPixel(20, 20).Green > 80);
+                Assert.True(photo.GetPixel(20, 20).Green > 80 && photo.GetPixel(20, 620).Green > 200);
             }
 
             using (var server = SimpleSmtpServer.Start())
@@ -63,6 +65,7 @@ namespace Veldenor.Tests
             }
 
             Assert.IsType<MainViewModel>(Page);
+            Assert.Throws<ObjectDisposedException>(() => camera.CaptureImage());
             CameraButtons.PressShutterKey();
             Assert.Equal("friend@mail.example", ((SendPhotoByEmailViewModel)Page).ToEmail);
             Assert.Equal("friend@mail.example", Get<ISettingsProvider<PhotoSendSettings>>().LoadSettings().ToEmailAddress);
@@ -78,6 +81,13 @@ namespace Veldenor.Tests
             Assert.Equal(0, main.RotationDegrees);
             main.Orientation = PageOrientation.LandscapeRight;
             Assert.Equal(180, main.RotationDegrees);
+
+            // The generated picture's dark top-left square, turned half a turn, fills the bottom-right.
+            main.TakePhoto();
+            using (var photo = SKBitmap.Decode(((SendPhotoByEmailViewModel)Page).Attachment))
+            {
+                Assert.True(photo.GetPixel(620, 460).Blue < 80 && photo.GetPixel(20, 20).Blue > 150);
+            }
         }
 
         [Fact]

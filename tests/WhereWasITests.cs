@@ -19,6 +19,8 @@ namespace Veldenor.Tests
         {
             PhoneHost.GpsPosition = "52.37,4.89";
             Start(App);
+            Assert.Null(((MainViewModel)Page).Location);
+            Choose("yes");
             var main = (MainViewModel)Page;
             Assert.Equal(4.89, main.Location.Longitude);
             Assert.Null(main.Message);
@@ -67,7 +69,7 @@ namespace Veldenor.Tests
             var store = Get<IObjectStore<LocationLog>>();
             PhoneHost.GpsPosition = "2,2";
             Assert.True(AgentHost.Run().IsCompleted);
-            Assert.Single(store.AllObjects);
+            Assert.Empty(store.AllObjects);
 
             ((MainViewModel)Page).ShowSettings();
             ((SettingsViewModel)Page).IsLocationEnabled = true;

@@ -56,11 +56,8 @@ namespace Veldenor.Infra.DM
         protected virtual void InitProperty<T>(Expression<Func<T>> propertySelector)
         {
             var propertyName = this.GetPropertyName(propertySelector);
-            // A missing key writes default of T and raises a notification. A stored value that
-            // differs from default of T is also overwritten with default of T.
-            if (!_values.ContainsKey(propertyName) || !EqualityComparer<T>.Default.Equals(
-                                                          this.GetValue(propertySelector),
-                                                          default(T)))
+            // A missing key writes default of T and raises a notification; a stored value stays.
+            if (!_values.ContainsKey(propertyName))
             {
                 this.SetValue(propertyName, default(T));
             }

@@ -43,8 +43,9 @@ namespace Veldenor.Infra.Data.ObjectStores.IsolatedStorage
             }
             else
             {
-                // Create the new object
+                // Create the new object and add it, so ApplyChanges persists it
                 _obj = new T();
+                _objectStore.AddObject(_obj);
             }
 
             return _obj;

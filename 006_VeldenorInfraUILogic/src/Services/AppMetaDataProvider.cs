@@ -30,8 +30,10 @@ namespace Veldenor.Infra.UILogic.Services
                     var stream = streamResourceInfo.Stream;
                     if (stream.CanRead)
                     {
-                        var streamReader = new System.IO.StreamReader(stream);
-                        return streamReader.ReadToEnd();
+                        using (var streamReader = new System.IO.StreamReader(stream))
+                        {
+                            return streamReader.ReadToEnd();
+                        }
                     }
                 }
 

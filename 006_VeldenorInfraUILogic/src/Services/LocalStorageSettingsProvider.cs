@@ -44,8 +44,9 @@ namespace Veldenor.Infra.UILogic.Services
         public void SaveSettings(TSettings settings)
         {
             
-            // Updates the dictionary in memory only; no Save() is called here.
+            // Updates the dictionary and saves it, so each change survives the app's end.
             _isolatedStorageSettings[_reminderSettingsPropName] = settings;
+            _isolatedStorageSettings.Save();
         }
 
         #endregion

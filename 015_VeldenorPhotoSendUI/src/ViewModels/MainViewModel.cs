@@ -92,8 +92,8 @@ namespace Veldenor.PhotoSend.UI.ViewModels
         protected override async Task OnActivateAsync(CancellationToken cancellationToken)
         {
             await base.OnActivateAsync(cancellationToken);
-            // A new camera is created on every activation, so the shutter and capture handlers are
-            // bound only while this page is active.
+            // A new camera is created on every activation and released on deactivation, so the
+            // shutter and capture handlers are bound only while this page is active.
             Camera = new Microsoft.Devices.PhotoCamera();
             Camera.CaptureImageAvailable += CameraCaptureImageAvailable;
             CameraButtons.ShutterKeyPressed += OnCameraButtonFullPress;
@@ -104,6 +104,7 @@ namespace Veldenor.PhotoSend.UI.ViewModels
             await base.OnDeactivateAsync(close, cancellationToken);
             Camera.CaptureImageAvailable -= CameraCaptureImageAvailable;
             CameraButtons.ShutterKeyPressed -= OnCameraButtonFullPress;
+            Camera.Dispose();
         }
 
         private void OnCameraButtonFullPress(object sender, EventArgs e)

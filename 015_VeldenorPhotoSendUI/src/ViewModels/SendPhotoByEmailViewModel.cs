@@ -97,12 +97,14 @@ namespace Veldenor.PhotoSend.UI.ViewModels
         }
 
         /// <summary>
-        /// The output keeps the source's pixel size, so a 90 degree turn of a 640x480 image is
-        /// drawn into a 640x480 target.
+        /// A quarter turn swaps the sides, so a 90 degree turn of a 640x480 image is drawn into a
+        /// 480x640 target.
         /// </summary>
         private static BitmapSource Rotate(BitmapSource bitmap, double degrees)
         {
-            var writeableBmp = new WriteableBitmap(bitmap.PixelWidth, bitmap.PixelHeight);
+            var writeableBmp = Math.Abs(degrees % 180) == 90
+                ? new WriteableBitmap(bitmap.PixelHeight, bitmap.PixelWidth)
+                : new WriteableBitmap(bitmap.PixelWidth, bitmap.PixelHeight);
 
             int width = writeableBmp.PixelWidth;
             int height = writeableBmp.PixelHeight;
@@ -125,12 +127,12 @@ namespace Veldenor.PhotoSend.UI.ViewModels
                                                       CenterY = maxDimension / 2.0
                                                   };
             transform.Children.Add(rotateTransform);
-            // Shifts the rotated square back toward the target's origin; for 640x480 this is X =
-            // -(640-480)/2 = -80 and Y = 0.
+            // Shifts the rotated square back to the target's origin; for a 480x640 target this is
+            // X = -(640-480)/2 = -80 and Y = 0.
             TranslateTransform translateTransform = new TranslateTransform
                                                         {
-                                                            X = -(maxDimension - height) / 2.0,
-                                                            Y = -(maxDimension - width) / 2.0
+                                                            X = -(maxDimension - width) / 2.0,
+                                                            Y = -(maxDimension - height) / 2.0
                                                         };
             transform.Children.Add(translateTransform);
 

@@ -119,9 +119,12 @@ namespace Veldenor.WhereWasI.UI.ViewModels
         {
             await base.OnInitializeAsync(cancellationToken);
 
-            // UpdateMap is passed as the callback so the map refreshes once the current location
-            // has been stored.
-            _locationUpdater.UpdateLocation(UpdateMap);
+            // The location is read only while the user allows it. The callback moves the map to now
+            // once the current location has been stored, so the new entry is not filtered out.
+            if (_settings.IsLocationEnabled)
+            {
+                _locationUpdater.UpdateLocation(() => RequestedDateTime = DateTime.Now);
+            }
 
             // The prompt is shown only while IsFirstTime is true; either answer clears it, so it
             // is asked once.
@@ -143,6 +146,7 @@ namespace Veldenor.WhereWasI.UI.ViewModels
                     {
                         _settings.IsFirstTime = false;
                         _settings.IsLocationEnabled = true;
+                        _locationUpdater.UpdateLocation(() => RequestedDateTime = DateTime.Now);
                         AuditHelper.LogEvent("User chose to enable location services on the first time");
                     })
                     .AddOption("no", () =>

@@ -17,8 +17,10 @@ namespace Microsoft.Devices
         public Stream ImageStream { get; private set; }
     }
 
-    public class PhotoCamera
+    public class PhotoCamera : IDisposable
     {
+        private bool _disposed;
+
         public event EventHandler<ContentReadyEventArgs> CaptureImageAvailable;
 
         /// <summary>
@@ -34,11 +36,23 @@ namespace Microsoft.Devices
         /// </summary>
         public void CaptureImage()
         {
+            if (_disposed)
+            {
+                throw new ObjectDisposedException("PhotoCamera");
+            }
             byte[] jpeg = PhoneHost.CameraPicture != null ? File.ReadAllBytes(PhoneHost.CameraPicture) : GeneratePicture();
             if (CaptureImageAvailable != null)
             {
                 CaptureImageAvailable(this, new ContentReadyEventArgs(new MemoryStream(jpeg)));
             }
+        }
+
+        /// <summary>
+        /// Releases the device camera; a released camera captures no more.
+        /// </summary>
+        public void Dispose()
+        {
+            _disposed = true;
         }
 
         /// <summary>
