@@ -132,7 +132,7 @@ namespace Veldenor.Tests
         [Fact]
         public void AboutPageShowsTheManifestAndWritesToThePublisher()
         {
-            Start("001_VeldenorPhotoSendApp");
+            Start("Veldenor.PhotoSend.App");
             ((Veldenor.PhotoSend.UI.ViewModels.MainViewModel)Page).ShowAbout();
             var about = (AboutViewModel)Page;
             Assert.Equal("photo send", about.AppName);

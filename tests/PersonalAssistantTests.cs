@@ -20,7 +20,7 @@ namespace Veldenor.Tests
 {
     public class PersonalAssistantTests : TestPhone
     {
-        private const string App = "021_VeldenorMyPersonalAssistantApp";
+        private const string App = "Veldenor.MyPersonalAssistant.App";
 
         private static HomeViewModel Home
         {

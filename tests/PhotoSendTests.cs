@@ -18,7 +18,7 @@ namespace Veldenor.Tests
 {
     public class PhotoSendTests : TestPhone
     {
-        private const string App = "001_VeldenorPhotoSendApp";
+        private const string App = "Veldenor.PhotoSend.App";
 
         [Fact]
         public void TakingAPhotoTurnsItAttachesItAndTheSentMailRemembersTheRecipient()

@@ -56,7 +56,7 @@ namespace Veldenor.Tests
 
         protected static void Start(string appFolder, string uri = null)
         {
-            PhoneHost.PackageFolder = Path.Combine(RepoRoot, appFolder, "src");
+            PhoneHost.PackageFolder = Path.Combine(RepoRoot, "src", appFolder);
             PhoneHost.AppName = appFolder;
             Program.Restart(uri);
         }

@@ -15,7 +15,7 @@ namespace Veldenor.Tests
     /// </summary>
     public class TilesAndRemindersTests : TestPhone
     {
-        private const string App = "021_VeldenorMyPersonalAssistantApp";
+        private const string App = "Veldenor.MyPersonalAssistant.App";
 
         [Fact]
         public void SaveSchedulesActiveFutureRemindersAndEditReplacesTheAlert()

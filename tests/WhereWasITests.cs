@@ -12,7 +12,7 @@ namespace Veldenor.Tests
 {
     public class WhereWasITests : TestPhone
     {
-        private const string App = "002_VeldenorWhereWasIApp";
+        private const string App = "Veldenor.WhereWasI.App";
 
         [Fact]
         public void MainPageShowsTheNewestLogAtOrBeforeThePickedTime()

@@ -53,12 +53,12 @@ namespace WindowsPhone.Host
             }
 
             var folder = Path.GetFullPath(args[0]).TrimEnd(Path.DirectorySeparatorChar);
-            PhoneHost.PackageFolder = Path.Combine(folder, "src");
+            PhoneHost.PackageFolder = folder;
             PhoneHost.AppName = Path.GetFileName(folder);
             PhoneHost.Echo = true;
             if (!File.Exists(Path.Combine(PhoneHost.PackageFolder, "WMAppManifest.xml")))
             {
-                Console.WriteLine("no app in " + folder + " (src/WMAppManifest.xml is missing)");
+                Console.WriteLine("no app in " + folder + " (WMAppManifest.xml is missing)");
                 return 1;
             }
 
