@@ -99,7 +99,7 @@ namespace Veldenor.Infra.DM
 
             // Asking for a property creates its empty list, so the returned list is live and later
             // additions appear in it.
-            MakeOrCreatePropertyErrorList(propertyName);
+            EnsurePropertyErrorList(propertyName);
             return _errors[propertyName];
         }
 
@@ -193,19 +193,19 @@ namespace Veldenor.Infra.DM
 
         private void ClearErrorFromProperty(string propertyName)
         {
-            MakeOrCreatePropertyErrorList(propertyName);
+            EnsurePropertyErrorList(propertyName);
             this._errors[propertyName].Clear();
             this.FireErrorsChanged(propertyName);
         }
 
         private void AddErrorForProperty(string propertyName, string error)
         {
-            MakeOrCreatePropertyErrorList(propertyName);
+            EnsurePropertyErrorList(propertyName);
             this._errors[propertyName].Add(error);
             this.FireErrorsChanged(propertyName);
         }
 
-        private void MakeOrCreatePropertyErrorList(string propertyName)
+        private void EnsurePropertyErrorList(string propertyName)
         {
             if (!_errors.ContainsKey(propertyName))
             {

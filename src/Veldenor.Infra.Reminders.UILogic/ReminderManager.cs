@@ -55,7 +55,7 @@ namespace Veldenor.Infra.Reminders.UILogic
                     Title = reminder.Title,
                     Content = reminder.DisplayValue,
                     BeginTime = reminder.Scheduled,
-                    RecurrenceType = ConvertReocurrenceType(reminder.RecurrenceType),
+                    RecurrenceType = ConvertRecurrenceType(reminder.RecurrenceType),
                     NavigationUri = _reminderUriBuilder.Build(reminder)
                 };
 
@@ -87,7 +87,7 @@ namespace Veldenor.Infra.Reminders.UILogic
             }
         }        
 
-        private RecurrenceInterval ConvertReocurrenceType(RecurrenceType recurrenceType)
+        private RecurrenceInterval ConvertRecurrenceType(RecurrenceType recurrenceType)
         {
             switch (recurrenceType)
             {

@@ -21,10 +21,10 @@ namespace Veldenor.Infra.UILogic.Contacts
             _actionChooserService = actionChooserService;
         }
 
-        public void FindContact(string contactName, string contactNumber, Action<Contact> completedhandler)
+        public void FindContact(string contactName, string contactNumber, Action<Contact> completedHandler)
         {
-            var c = new Contacts();
-            c.SearchCompleted += (s, args) =>
+            var contacts = new Contacts();
+            contacts.SearchCompleted += (s, args) =>
             {
                 var contact = args.Results.FirstOrDefault();
                 if (contactNumber != null)
@@ -33,11 +33,11 @@ namespace Veldenor.Infra.UILogic.Contacts
                     // number string yields null rather than the first match.
                     contact = args.Results.Where(x => x.PhoneNumbers.Any(y => y.PhoneNumber == contactNumber)).FirstOrDefault();
                 }
-                completedhandler(contact);
+                completedHandler(contact);
             };
             // SearchAsync matches on display name, and the handler runs only once the search
             // completes, not before this method returns.
-            c.SearchAsync(contactName, FilterKind.DisplayName, null);
+            contacts.SearchAsync(contactName, FilterKind.DisplayName, null);
         }
 
         public void CallContact(Contact contact)
@@ -73,8 +73,8 @@ namespace Veldenor.Infra.UILogic.Contacts
             // searches of their own.
             if (_allContacts == null)
             {
-                var c = new Contacts();
-                c.SearchCompleted += (s, args) =>
+                var contacts = new Contacts();
+                contacts.SearchCompleted += (s, args) =>
                 {
                     _allContacts = args.Results;
                     if (completedHandler != null)
@@ -83,7 +83,7 @@ namespace Veldenor.Infra.UILogic.Contacts
                     }
                 };
                 // A null filter with FilterKind.None returns every contact.
-                c.SearchAsync(null, FilterKind.None, null);
+                contacts.SearchAsync(null, FilterKind.None, null);
             }
             else
             {

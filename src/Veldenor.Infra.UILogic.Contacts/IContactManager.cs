@@ -10,7 +10,7 @@ namespace Veldenor.Infra.UILogic.Contacts
         /// Calls back with null when nothing matches; a non-null number also requires an exact
         /// match on one of the contact's numbers.
         /// </summary>
-        void FindContact(string contactName, string contactNumber, Action<Contact> completedhandler);
+        void FindContact(string contactName, string contactNumber, Action<Contact> completedHandler);
 
         void CallContact(Contact contact);
 

@@ -5,7 +5,7 @@ using FlurryWP7SDK;
 
 namespace Veldenor.Infra.UILogic.Helpers
 {
-    #region General
+    #region RelayCommand
 
     /// <summary>
     /// ICommand wrapper around delegates; CanExecute is always true when no predicate is given.

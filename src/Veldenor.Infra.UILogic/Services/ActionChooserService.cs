@@ -6,7 +6,7 @@ using Veldenor.Infra.UILogic.Helpers;
 
 namespace Veldenor.Infra.UILogic.Services
 {
-    #region Checker
+    #region Interfaces
 
     /// <summary>
     /// Fluent builder: add options in display order, then call Show.

@@ -9,13 +9,13 @@ namespace Veldenor.Infra.UILogic.Services
     public class LocalStorageSettingsProvider<TSettings> : ISettingsProvider<TSettings> where TSettings : class, new()
     {
         private readonly IsolatedStorageSettings _isolatedStorageSettings;
-        private TSettings _reminderSettings;
-        private readonly string _reminderSettingsPropName;
+        private TSettings _settings;
+        private readonly string _settingsKey;
 
         public LocalStorageSettingsProvider()
         {
             _isolatedStorageSettings = IsolatedStorageSettings.ApplicationSettings;
-            _reminderSettingsPropName = typeof (TSettings).Name;
+            _settingsKey = typeof (TSettings).Name;
         }
 
         #region Implementation of ISettingsProvider<TSetting>
@@ -23,21 +23,21 @@ namespace Veldenor.Infra.UILogic.Services
         public TSettings LoadSettings()
         {
             // Caches the first loaded instance, so every caller shares the same object.
-            if(_reminderSettings != null)
+            if(_settings != null)
             {
-                return _reminderSettings;
+                return _settings;
             }
 
-            if (_isolatedStorageSettings.Contains(_reminderSettingsPropName))
+            if (_isolatedStorageSettings.Contains(_settingsKey))
             {
-                _reminderSettings = (TSettings)_isolatedStorageSettings[_reminderSettingsPropName];
-                return _reminderSettings;
+                _settings = (TSettings)_isolatedStorageSettings[_settingsKey];
+                return _settings;
             }
 
             // A missing entry gives a new default object, which is not written until SaveSettings
             // is called.
-            _reminderSettings = new TSettings();
-            return _reminderSettings;
+            _settings = new TSettings();
+            return _settings;
         }
         
 
@@ -45,7 +45,7 @@ namespace Veldenor.Infra.UILogic.Services
         {
             
             // Updates the dictionary and saves it, so each change survives the app's end.
-            _isolatedStorageSettings[_reminderSettingsPropName] = settings;
+            _isolatedStorageSettings[_settingsKey] = settings;
             _isolatedStorageSettings.Save();
         }
 

@@ -10,7 +10,7 @@ using Microsoft.Phone.Shell;
 
 namespace Veldenor.Infra.UILogic.Services
 {
-    #region Checker
+    #region Interfaces
 
     /// <summary>
     /// Fluent dialog builder; options become the user's choices, and completed handlers run after

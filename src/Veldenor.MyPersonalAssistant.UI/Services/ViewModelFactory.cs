@@ -27,10 +27,10 @@ namespace Veldenor.MyPersonalAssistant.UI.Services
             // mapping.
             if (_mapping.ContainsKey(modelType))
             {
-                var vmt = _mapping[modelType];
+                var viewModelType = _mapping[modelType];
                 // A null result can mean either no container registration or a type that does not
                 // cast to TViewModel.
-                return _container.GetInstance(vmt, null) as TViewModel;
+                return _container.GetInstance(viewModelType, null) as TViewModel;
             }
 
             return null;

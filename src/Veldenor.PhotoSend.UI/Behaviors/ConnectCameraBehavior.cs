@@ -8,7 +8,7 @@ using Microsoft.Devices;
 namespace Veldenor.PhotoSend.UI.Behaviors
 {
     /// <summary>
-    /// Fills the attached shape with a live camera preview, rotated by RotationDegress.
+    /// Fills the attached shape with a live camera preview, rotated by RotationDegrees.
     /// </summary>
     public class ConnectCameraBehavior : Behavior<Shape>
     {
@@ -19,9 +19,9 @@ namespace Veldenor.PhotoSend.UI.Behaviors
                 typeof(ConnectCameraBehavior),
                 new PropertyMetadata(null, CameraChanged));
 
-        public static readonly DependencyProperty RotationDegressProperty =
+        public static readonly DependencyProperty RotationDegreesProperty =
             DependencyProperty.Register(
-                "RotationDegress",
+                "RotationDegrees",
                 typeof(double),
                 typeof(ConnectCameraBehavior),
                 new PropertyMetadata(0d, RotationDegreesChanged));
@@ -38,10 +38,10 @@ namespace Veldenor.PhotoSend.UI.Behaviors
             set { SetValue(CameraProperty, value); }
         }
 
-        public double RotationDegress
+        public double RotationDegrees
         {
-            get { return (double)GetValue(RotationDegressProperty); }
-            set { SetValue(RotationDegressProperty, value); }
+            get { return (double)GetValue(RotationDegreesProperty); }
+            set { SetValue(RotationDegreesProperty, value); }
         }
 
         protected override void OnAttached()

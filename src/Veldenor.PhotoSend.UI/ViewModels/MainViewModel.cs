@@ -49,7 +49,7 @@ namespace Veldenor.PhotoSend.UI.ViewModels
                 _orientation = value;
                 // RotationDegrees depends on both the page orientation and the camera orientation,
                 // so it is recomputed on every orientation change.
-                ChangeCameraOrienation();
+                ChangeCameraOrientation();
                 NotifyOfPropertyChange(()=>Orientation);
             }
         }
@@ -125,32 +125,32 @@ namespace Veldenor.PhotoSend.UI.ViewModels
         }
 
 
-        private void ChangeCameraOrienation()
+        private void ChangeCameraOrientation()
         {
-            double cameraOrienation = 90.0;
+            double cameraOrientation = 90.0;
             if (Camera != null)
             {
-                cameraOrienation = Camera.Orientation;
+                cameraOrientation = Camera.Orientation;
             }
 
             switch (Orientation)
             {
                 case PageOrientation.Portrait:
-                    RotationDegrees = cameraOrienation;
+                    RotationDegrees = cameraOrientation;
                     break;
                 case PageOrientation.PortraitUp:
-                    RotationDegrees = cameraOrienation;
+                    RotationDegrees = cameraOrientation;
                     break;
                 case PageOrientation.PortraitDown:
-                    RotationDegrees = cameraOrienation;
+                    RotationDegrees = cameraOrientation;
                     break;
                 case PageOrientation.LandscapeLeft:
                     // In landscape the sensor angle is offset by a quarter turn; for a 90 degree
                     // sensor, left gives 0 and right gives 180.
-                    RotationDegrees = cameraOrienation - 90.0;
+                    RotationDegrees = cameraOrientation - 90.0;
                     break;
                 case PageOrientation.LandscapeRight:
-                    RotationDegrees = cameraOrienation + 90.0;
+                    RotationDegrees = cameraOrientation + 90.0;
                     break;
                 // Plain Landscape leaves the previous rotation in place.
                 case PageOrientation.Landscape:
