@@ -51,12 +51,10 @@ namespace Veldenor.Infra.UILogic.Contacts
                     var chooser = _actionChooserService.Start();
                     foreach (var number in contact.PhoneNumbers)
                     {
-                        // The lambda captures this per-iteration copy, so each option dials its
-                        // own number rather than whichever the loop variable holds when the option
-                        // is picked.
-                        ContactPhoneNumber number1 = number;
+                        // Each option's lambda captures the number of its own iteration, so it
+                        // dials that number.
                         chooser.AddOption(number.Kind.ToString() + ' ' + number.PhoneNumber,
-                                          () => CallNow(contact.DisplayName, number1.PhoneNumber));
+                                          () => CallNow(contact.DisplayName, number.PhoneNumber));
                     }
                     chooser.Show();
                 }

@@ -40,7 +40,7 @@ namespace Veldenor.MyPersonalAssistant.Data
                     return _reminders;
 
                 // Loaded once on first access; later database changes made elsewhere are not seen.
-                _reminders = GerOrCreateReminders();
+                _reminders = LoadReminders();
 
                 return _reminders;
             }
@@ -71,10 +71,9 @@ namespace Veldenor.MyPersonalAssistant.Data
             _context.SubmitChanges();
         }
 
-        private IList<Reminder> GerOrCreateReminders()
+        private IList<Reminder> LoadReminders()
         {
-            var res = _context.Reminders.ToList();
-            return res;
+            return _context.Reminders.ToList();
         }
 
         private static void UpdateSchemaVersion()

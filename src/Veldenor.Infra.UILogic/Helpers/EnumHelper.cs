@@ -28,8 +28,7 @@ namespace Veldenor.Infra.UILogic.Helpers
             {
                 // Constant fields ignore the instance argument, so passing the Type here is
                 // harmless.
-                var enumValue = enumFieldInfo.GetValue(enumType);
-                enumValues.Add((T) enumValue);
+                enumValues.Add((T) enumFieldInfo.GetValue(enumType));
             }
 
             return enumValues.ToArray();

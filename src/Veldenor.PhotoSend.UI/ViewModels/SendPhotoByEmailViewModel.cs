@@ -76,8 +76,7 @@ namespace Veldenor.PhotoSend.UI.ViewModels
                 // orientation rather than relying on a viewer.
                 Image = Rotate(photo, _photoManager.RotationDegrees);
 
-                byte[] bytes = ConvertToBytes(Image);
-                Attachment = bytes;
+                Attachment = ConvertToBytes(Image);
                 AttachmentType = "image/jpeg";
                 AttachmentName = "photo.jpg";
             }

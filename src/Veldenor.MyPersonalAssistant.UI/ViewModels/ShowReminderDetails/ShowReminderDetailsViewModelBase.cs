@@ -63,8 +63,7 @@ namespace Veldenor.MyPersonalAssistant.UI.ViewModels.ShowReminderDetails
             _navigationService.GoBack();
             // Reminder is read after deletion and navigation, so the logged state is its IsActive
             // flag as it was before the call.
-            string eventName = string.Format("Delete {0} reminder", Reminder.IsActive ? "active" : "inactive");
-            AuditHelper.LogEvent(eventName);
+            AuditHelper.LogEvent(string.Format("Delete {0} reminder", Reminder.IsActive ? "active" : "inactive"));
         }
     }
 }
